@@ -1,0 +1,7 @@
+using SmartLocalization;
+
+public static class StringExtensions {
+	public static string Localize(this string key) {
+		return LanguageManager.Instance.GetTextValue(key);
+	}
+}
