@@ -26,6 +26,7 @@ namespace UnityEngine
             Time.deltaTime = Time.unscaledDeltaTime * Time.timeScale;
             Time.time += Time.deltaTime;
             Input.nextFrame();
+            phase = 2 * Time.frameCount;
 
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
@@ -40,11 +41,9 @@ namespace UnityEngine
                 if (mb.started && mb.isActiveAndEnabled)
                     send(mb, "Update");
             }
-            phase = 2 * Time.frameCount;
             runCoroutines(false);
-            phase = 2 * Time.frameCount + 1;
+            phase++;
             runCoroutines(true);
-            phase = 2 * Time.frameCount + 2;
 
             Object[] queued = destroyQueue.ToArray();
             destroyQueue.Clear();
