@@ -157,7 +157,7 @@ public class GameDialog : MonoBehaviour
         t.DOLocalMove(visiblePosition, 0.1f * Time.unscaledDeltaTime).SetDelay(showDelay).OnComplete(() =>
         {
             dialogVisible = true;
-            Time.timeScale = 0f;
+            if (type == GameDialogType.PAUSE) Time.timeScale = 0f;
             if (type == GameDialogType.RESULT)
             {
                 SoundManager.i.playResultMusic();

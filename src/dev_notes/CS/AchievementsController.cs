@@ -121,7 +121,7 @@ public class AchievementsController : MonoBehaviour
         return achevList;
     }
 
-    public void processAchievement(int value, AchievementType[] type)
+    public void processAchievement(int value, params AchievementType[] type)
     {
         for (int ii = 0; ii < type.Length; ii++)
         {
