@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+// The start: does Unity's part. Builds the scene, then reads the player's commands from stdin,
+// one a line, and runs frames of 1/60 s. An optional argument names the save folder.
+public static class Program
+{
+    private static SceneBuilder scene;
+    private static bool quit;
+
+    public static void Main(string[] args)
+    {
+        if (args.Length > 0)
+            Application.persistentDataPath = args[0];
+        Application.quitting += () => quit = true;
+        scene = SceneBuilder.Build();
+        Engine.Step();
+        Console.WriteLine("Save file: " + Application.persistentDataPath + "/save.gd");
+        string line;
+        while (!quit && (line = Console.ReadLine()) != null)
+        {
+            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length > 0)
+                Console.WriteLine(run(words));
+        }
+    }
+
+    private static string run(string[] words)
+    {
+        switch (words[0] + "/" + words.Length)
+        {
+            case "wait/2":
+                int frames = (int)Math.Round(double.Parse(words[1], CultureInfo.InvariantCulture) * 60);
+                for (int i = 0; i < frames && !quit; i++)
+                    Engine.Step();
+                return "waited " + words[1] + " s";
+            case "key/2":
+                Input.Press(Enum.Parse<KeyCode>(words[1], true));
+                Engine.Step();
+                return "pressed " + words[1];
+            case "click/2":
+                return click(words[1]);
+            case "pause/1":
+            case "resume/1":
+                Engine.ApplicationPause(words[0] == "pause");
+                Engine.Step();
+                return "application " + words[0] + "d";
+            case "call/3":
+                return call(words[1], words[2]);
+            case "screen/1":
+                return screen();
+            case "quit/1":
+                quit = true;
+                return "bye";
+            default:
+                return "commands: wait <seconds>, key <KeyCode>, click <button>, pause, resume, call <object> <method>, screen, quit";
+        }
+    }
+
+    private static string click(string name)
+    {
+        Button button;
+        if (name.StartsWith("claim") && int.TryParse(name.Substring(5), out int id))
+        {
+            var entries = scene.main.achievementsControllerView.achievementEntryList;
+            button = id >= 1 && id <= entries.Count ? entries[id - 1].claimBtn : null;
+        }
+        else
+        {
+            scene.buttons.TryGetValue(name, out button);
+        }
+        if (button == null)
+            return "no button " + name + "; buttons: " + string.Join(", ", scene.buttons.Keys) + ", claim1..claim30";
+        if (!button.isActiveAndEnabled || !button.interactable || scene.main.dimmReference.raycastTarget)
+            return name + " is not clickable now";
+        button.onClick.Invoke();
+        Engine.Step();
+        return "clicked " + name;
+    }
+
+    private static string call(string objectName, string methodName)
+    {
+        foreach (MonoBehaviour mb in scene.root.GetComponentsInChildren<MonoBehaviour>(true))
+        {
+            MethodInfo method = mb.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null);
+            if (mb.name == objectName && method != null)
+            {
+                method.Invoke(mb, null);
+                Engine.Step();
+                return "called " + objectName + "." + methodName;
+            }
+        }
+        return "no public method " + methodName + " on " + objectName;
+    }
+
+    private static string screen()
+    {
+        MainController main = scene.main;
+        string shown = main.menuWorldController.isActiveAndEnabled ? "menu" : main.shopWorldController.isActiveAndEnabled ? "shop"
+            : main.achievementsControllerView.isActiveAndEnabled ? "achievements" : main.infoController.isActiveAndEnabled ? "info"
+            : main.gameWorldController.isActiveAndEnabled ? "game" : "none";
+        string text = "screen: " + shown;
+        List<Text> hidden = new List<Text>();
+        GameDialog[] dialogs = { main.menuWorldController.exitDialog, main.gameWorldController.pauseDialog, main.gameWorldController.continueDialog, main.gameWorldController.resultDialog };
+        foreach (GameDialog dialog in dialogs)
+        {
+            if (dialog.dialogVisible)
+                text += "\ndialog: " + dialog.name;
+            else
+                hidden.AddRange(dialog.GetComponentsInChildren<Text>());
+        }
+        foreach (Text t in scene.root.GetComponentsInChildren<Text>())
+        {
+            if (t.enabled && !hidden.Contains(t))
+                text += "\n  " + t.name + ": " + t.text;
+        }
+        return text;
+    }
+}
