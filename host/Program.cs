@@ -75,7 +75,7 @@ public static class Program
         }
         if (button == null)
             return "no button " + name + "; buttons: " + string.Join(", ", scene.buttons.Keys) + ", claim1..claim30";
-        if (!button.isActiveAndEnabled || !button.interactable || scene.main.dimmReference.raycastTarget)
+        if (!button.isActiveAndEnabled || !button.interactable)
             return name + " is not clickable now";
         button.onClick.Invoke();
         Engine.Step();

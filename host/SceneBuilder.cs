@@ -352,7 +352,7 @@ public partial class SceneBuilder
         {
             foreach (FieldInfo field in mb.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
             {
-                if ((UnityEngine.Object)field.GetValue(mb) != null || !typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType))
+                if (!typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType) || (UnityEngine.Object)field.GetValue(mb) != null)
                     continue;
                 string name = char.ToUpperInvariant(field.Name[0]) + field.Name.Substring(1);
                 if (field.FieldType == typeof(Sprite))
