@@ -103,7 +103,11 @@ public static class Program
         string shown = main.menuWorldController.isActiveAndEnabled ? "menu" : main.shopWorldController.isActiveAndEnabled ? "shop"
             : main.achievementsControllerView.isActiveAndEnabled ? "achievements" : main.infoController.isActiveAndEnabled ? "info"
             : main.gameWorldController.isActiveAndEnabled ? "game" : "none";
-        string text = "screen: " + shown;
+        SoundManager sounds = SoundManager.i;
+        string text = "screen: " + shown + "\nsounds: " + (PlayerController.Data.sounds ? "on" : "off")
+            + (sounds.menuMusicSource.isPlaying && !sounds.menuMusicSource.mute ? ", menu music" : "")
+            + (sounds.gameMusicSource.isPlaying && !sounds.gameMusicSource.mute ? ", game music" : "")
+            + (main.menuWorldController.newAchievementImage.localScale.x > 0 ? "\nnew achievement badge" : "");
         List<Text> hidden = new List<Text>();
         GameDialog[] dialogs = { main.menuWorldController.exitDialog, main.gameWorldController.pauseDialog, main.gameWorldController.continueDialog, main.gameWorldController.resultDialog };
         foreach (GameDialog dialog in dialogs)
