@@ -1,0 +1,9 @@
+public class ForegroundContainer : AbstractContainer
+{
+    public enum ForegroundType
+    {
+        BACK,
+        MIDDLE,
+        FRONT
+    }
+}

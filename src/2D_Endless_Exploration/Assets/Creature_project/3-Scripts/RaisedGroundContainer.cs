@@ -1,0 +1,8 @@
+public class RaisedGroundContainer : AbstractContainer
+{
+    public enum RaisedGroundType
+    {
+        LOW,
+        HIGH
+    }
+}
