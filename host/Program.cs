@@ -75,7 +75,7 @@ public static class Program
         }
         if (button == null)
             return "no button " + name + "; buttons: " + string.Join(", ", scene.buttons.Keys) + ", claim1..claim30";
-        if (!button.isActiveAndEnabled || !button.interactable)
+        if (!button.isActiveAndEnabled || !button.interactable || hiddenDialogs().Exists(d => Array.IndexOf(d.GetComponentsInChildren<Button>(), button) >= 0))
             return name + " is not clickable now";
         button.onClick.Invoke();
         Engine.Step();
@@ -97,6 +97,17 @@ public static class Program
         return "no public method " + methodName + " on " + objectName;
     }
 
+    private static GameDialog[] dialogs()
+    {
+        GameWorldController game = scene.main.gameWorldController;
+        return new[] { scene.main.menuWorldController.exitDialog, game.pauseDialog, game.continueDialog, game.resultDialog };
+    }
+
+    private static List<GameDialog> hiddenDialogs()
+    {
+        return new List<GameDialog>(dialogs()).FindAll(d => !d.dialogVisible);
+    }
+
     private static string screen()
     {
         MainController main = scene.main;
@@ -109,13 +120,12 @@ public static class Program
             + (sounds.gameMusicSource.isPlaying && !sounds.gameMusicSource.mute ? ", game music" : "")
             + (main.menuWorldController.newAchievementImage.localScale.x > 0 ? "\nnew achievement badge" : "");
         List<Text> hidden = new List<Text>();
-        GameDialog[] dialogs = { main.menuWorldController.exitDialog, main.gameWorldController.pauseDialog, main.gameWorldController.continueDialog, main.gameWorldController.resultDialog };
-        foreach (GameDialog dialog in dialogs)
+        foreach (GameDialog dialog in hiddenDialogs())
+            hidden.AddRange(dialog.GetComponentsInChildren<Text>());
+        foreach (GameDialog dialog in dialogs())
         {
             if (dialog.dialogVisible)
                 text += "\ndialog: " + dialog.name;
-            else
-                hidden.AddRange(dialog.GetComponentsInChildren<Text>());
         }
         foreach (Text t in scene.root.GetComponentsInChildren<Text>())
         {
