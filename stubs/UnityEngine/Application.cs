@@ -90,7 +90,6 @@ namespace UnityEngine
     {
         None, Backspace, Tab, Return, Escape, Space, LeftShift, LeftControl,
         UpArrow, DownArrow, LeftArrow, RightArrow,
-        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
         A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
     }
 
@@ -122,17 +121,7 @@ namespace UnityEngine
             return keys.Contains(key);
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return keys.Contains(key);
-        }
-
         public static bool GetMouseButton(int button)
-        {
-            return buttons.Contains(button);
-        }
-
-        public static bool GetMouseButtonDown(int button)
         {
             return buttons.Contains(button);
         }
@@ -159,11 +148,6 @@ namespace UnityEngine
         public static void Log(object message)
         {
             Console.Error.WriteLine(message);
-        }
-
-        public static void LogWarning(object message)
-        {
-            Console.Error.WriteLine("Warning: " + message);
         }
 
         public static void LogError(object message)

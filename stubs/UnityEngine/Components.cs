@@ -86,7 +86,6 @@ namespace UnityEngine
     public class BoxCollider2D : Behaviour
     {
         public Vector2 size = Vector2.one;
-        public Vector2 offset;
     }
 
     public class Mesh : Object

@@ -61,16 +61,6 @@ namespace UnityEngine
             return Cloner.instantiate(original, parent, worldPositionStays);
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Cloner.instantiate(original, null, true);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Cloner.instantiate(original, parent, false);
-        }
-
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
             return (T)Cloner.instantiate(original, parent, worldPositionStays);

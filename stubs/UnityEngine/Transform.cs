@@ -67,37 +67,9 @@ namespace UnityEngine
                 Engine.roots.Add(go);
         }
 
-        public int GetSiblingIndex()
-        {
-            return parentT == null ? Engine.roots.IndexOf(go) : parentT.children.IndexOf(this);
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (parentT == null)
-                return;
-            parentT.children.Remove(this);
-            parentT.children.Insert(Mathf.Clamp(index, 0, parentT.children.Count), this);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
         public void Translate(Vector3 translation)
         {
             localPos += translation;
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z));
         }
 
         public IEnumerator GetEnumerator()
