@@ -174,11 +174,18 @@ public partial class SceneBuilder
         return menu;
     }
 
+    // A screen's controller, inactive until it is shown, and its canvas items.
+    private T screen<T>(Transform canvas, string name, out Transform items) where T : MonoBehaviour
+    {
+        T controller = add<T>(root.transform, name);
+        controller.gameObject.SetActive(false);
+        items = ui(canvas, name + "CanvasItems", false);
+        return controller;
+    }
+
     private ShopController buildShop(Transform canvas)
     {
-        ShopController shop = add<ShopController>(root.transform, "Shop");
-        shop.gameObject.SetActive(false);
-        Transform items = ui(canvas, "ShopCanvasItems", false);
+        ShopController shop = screen<ShopController>(canvas, "Shop", out Transform items);
         shop.shopCanvasItems = items.gameObject;
         shop.totalCoins = text(items, "TotalCoins");
         shop.maxDistance = text(items, "MaxScore");
@@ -222,9 +229,7 @@ public partial class SceneBuilder
 
     private AchievementsControllerView buildAchievements(Transform canvas)
     {
-        AchievementsControllerView view = add<AchievementsControllerView>(root.transform, "Achievements");
-        view.gameObject.SetActive(false);
-        Transform items = ui(canvas, "AchievementsCanvasItems", false);
+        AchievementsControllerView view = screen<AchievementsControllerView>(canvas, "Achievements", out Transform items);
         view.achievCanvasItems = items.gameObject;
         view.totalCoins = text(items, "TotalCoins");
         view.maxDistance = text(items, "MaxScore");
@@ -257,9 +262,7 @@ public partial class SceneBuilder
 
     private InfoController buildInfo(Transform canvas)
     {
-        InfoController info = add<InfoController>(root.transform, "Info");
-        info.gameObject.SetActive(false);
-        Transform items = ui(canvas, "InfoCanvasItems", false);
+        InfoController info = screen<InfoController>(canvas, "Info", out Transform items);
         info.infoCanvasItems = items.gameObject;
         label(items, "InfoText", "INFO_TEXT");
         button(items, "infoBack", main.OnBackToMenuClicked);
@@ -268,9 +271,7 @@ public partial class SceneBuilder
 
     private GameWorldController buildGame(Transform canvas)
     {
-        GameWorldController game = add<GameWorldController>(root.transform, "GameWorld");
-        game.gameObject.SetActive(false);
-        Transform items = ui(canvas, "GameCanvasItems", false);
+        GameWorldController game = screen<GameWorldController>(canvas, "GameWorld", out Transform items);
         game.gameCanvasItems = items.gameObject;
         game.fpsText = text(items, "Fps");
         game.countDownText = text(items, "CountDown");
