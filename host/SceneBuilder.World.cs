@@ -68,7 +68,16 @@ public partial class SceneBuilder
         ground.normalGroundColliders = child(ground.transform, "NormalGroundColliders", typeof(BoxCollider2D));
         ground.damagedGroundColliders = child(ground.transform, "DamagedGroundColliders", typeof(BoxCollider2D));
         ground.damagedGroundColliders.SetActive(false);
-        piece<Wall>(WALL, 9.6f, 7f, 0);
+        Foreground foreground = add<Foreground>(ground.transform, "Foreground");
+        foreground.type = ForegroundContainer.ForegroundType.MIDDLE;
+        foreground.subDecors = child(foreground.transform, "SubDecors").transform;
+        for (int i = 0; i < 3; i++)
+            child(foreground.subDecors, "SubDecor" + i).SetActive(false);
+        Decor decor = add<Decor>(piece<Wall>(WALL, 9.6f, 7f, 0).transform, "Decor");
+        decor.startSprite = sprite(decor.transform, "Start");
+        decor.endSprite = sprite(decor.transform, "End");
+        decor.randomSprite = sprite(decor.transform, "Random");
+        decor.spritesToChooseFrom = new[] { blank("Decor0"), blank("Decor1") };
         piece<SnowOnGround>(SNOW, 9.6f, 0.4f, 0);
 
         // One obstacle per generator path, in ObstacleType order: width, height, bottom above the ground
@@ -77,6 +86,7 @@ public partial class SceneBuilder
         {
             Obstacle obstacle = piece<Obstacle>(generator.obstaclePaths[i], sizes[i, 0], sizes[i, 1], sizes[i, 2]);
             obstacle.type = (Obstacle.ObstacleType)i;
+            obstacle.alternateLook = new[] { blank(obstacle.prefabPath + "A", sizes[i, 0], sizes[i, 1]), blank(obstacle.prefabPath + "B", sizes[i, 0], sizes[i, 1]) };
             obstacle.colliders = new[] { obstacle.gameObject.AddComponent<BoxCollider2D>() };
         }
 
@@ -91,6 +101,13 @@ public partial class SceneBuilder
         Collectable.CollectableType[] powerUps = { Collectable.CollectableType.COINS_2X, Collectable.CollectableType.IMMORTALITY, Collectable.CollectableType.LIFE };
         for (int i = 0; i < generator.powerUpPaths.Length; i++)
             collectable(generator.powerUpPaths[i], powerUps[i]);
+    }
+
+    private static SpriteRenderer sprite(Transform parent, string name)
+    {
+        SpriteRenderer renderer = add<SpriteRenderer>(parent, name);
+        renderer.sprite = blank(name);
+        return renderer;
     }
 
     private void collectable(string path, Collectable.CollectableType type)
