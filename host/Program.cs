@@ -97,6 +97,24 @@ public static class Program
         return "no public method " + methodName + " on " + objectName;
     }
 
+    // What a player sees of the run: lives, power-ups, and the holes, obstacles and collectables ahead (distance from the character).
+    private static string world(GameWorldController game)
+    {
+        float x = scene.character.transform.position.x;
+        string text = "\nlives: " + game.LIVES + (game.immortalityIndicator.enabled ? ", immortality" : "") + (game.doubleCoinsIndicator.enabled ? ", double coins" : "") + "\nahead:";
+        foreach (Movable m in game.groundContainer.content)
+        {
+            if (((Ground)m).groundState == GroundContainer.GroundState.DAMAGED && m.getRightBoundPosition() > x)
+                text += " hole@" + (m.getLeftBoundPosition() + m.getObjectWidth() / 2 - x).ToString("F1", CultureInfo.InvariantCulture);
+        }
+        foreach (Movable m in game.obstacleContainer.content)
+        {
+            if (ObstacleContainer.canBeMet(m) && m.getRightBoundPosition() > x && m.getLeftBoundPosition() < MainController.CAMERA_W)
+                text += " " + m.prefabPath + "@" + (m.getLeftBoundPosition() - x).ToString("F1", CultureInfo.InvariantCulture);
+        }
+        return text;
+    }
+
     private static GameDialog[] dialogs()
     {
         GameWorldController game = scene.main.gameWorldController;
@@ -118,7 +136,9 @@ public static class Program
         string text = "screen: " + shown + "\nsounds: " + (PlayerController.Data.sounds ? "on" : "off")
             + (sounds.menuMusicSource.isPlaying && !sounds.menuMusicSource.mute ? ", menu music" : "")
             + (sounds.gameMusicSource.isPlaying && !sounds.gameMusicSource.mute ? ", game music" : "")
-            + (main.menuWorldController.newAchievementImage.localScale.x > 0 ? "\nnew achievement badge" : "");
+            + (main.menuWorldController.newAchievementImage.gameObject.activeInHierarchy && main.menuWorldController.newAchievementImage.localScale.x > 0 ? "\nnew achievement badge" : "");
+        if (shown == "game")
+            text += world(main.gameWorldController);
         List<Text> hidden = new List<Text>();
         foreach (GameDialog dialog in hiddenDialogs())
             hidden.AddRange(dialog.GetComponentsInChildren<Text>());
