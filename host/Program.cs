@@ -97,11 +97,13 @@ public static class Program
         return "no public method " + methodName + " on " + objectName;
     }
 
-    // What a player sees of the run: lives, power-ups, and the holes, obstacles and collectables ahead (distance from the character).
+    // What a player sees of the run: speed, the character's animation, lives, power-ups, and the holes, obstacles and collectables ahead (distance from the character).
     private static string world(GameWorldController game)
     {
         float x = scene.character.transform.position.x;
-        string text = "\nlives: " + game.LIVES + (game.immortalityIndicator.enabled ? ", immortality" : "") + (game.doubleCoinsIndicator.enabled ? ", double coins" : "") + "\nahead:";
+        Spine.TrackEntry animation = scene.character.skeletonAnimation.state.GetCurrent(0);
+        string text = "\nspeed: " + game.SPEED.ToString("F1", CultureInfo.InvariantCulture) + ", animation: " + animation?.Animation.Name
+            + "\nlives: " + game.LIVES + (game.immortalityIndicator.enabled ? ", immortality" : "") + (game.doubleCoinsIndicator.enabled ? ", double coins" : "") + "\nahead:";
         foreach (Movable m in game.groundContainer.content)
         {
             if (((Ground)m).groundState == GroundContainer.GroundState.DAMAGED && m.getRightBoundPosition() > x)
