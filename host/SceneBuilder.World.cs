@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using DG.Tweening;
 using Spine.Unity;
 using UnityEngine;
 
@@ -54,6 +55,29 @@ public partial class SceneBuilder
         body.transform.localPosition = new Vector3(-4.8f, GROUND_TOP, 0);
         character = main.characterController = body.GetComponent<CharacterController>();
         character.skeletonAnimation = body.GetComponent<SkeletonAnimation>();
+        ShadowDimmer dimmer = body.AddComponent<ShadowDimmer>();
+        dimmer.shadowTracker = body.transform;
+        dimmer.shadows = new[] { sprite(world, "Shadow") };
+        dimmer.shadows[0].transform.localPosition = body.transform.localPosition;
+
+        // Started as a scene's event would start it: `call Lightning StartEffect`
+        LightningEffect lightning = add<LightningEffect>(world, "Lightning");
+        lightning.timeBetwenStrikes = new Vector2(3, 8);
+        lightning.lightnings = new[] { flash(lightning.transform, "Bolt0", 0.3f), flash(lightning.transform, "Bolt1", 0.5f) };
+        lightning.lightOverlay = flash(lightning.transform, "Overlay", 0.3f);
+    }
+
+    // A sprite that fades in and out again over its duration
+    private static DOTweenAnimation flash(Transform parent, string name, float duration)
+    {
+        SpriteRenderer renderer = sprite(parent, name);
+        renderer.color = new Color(1, 1, 1, 0);
+        DOTweenAnimation animation = renderer.gameObject.AddComponent<DOTweenAnimation>();
+        animation.animationType = DOTweenAnimation.AnimationType.Fade;
+        animation.endValueFloat = 1;
+        animation.easeCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0));
+        animation.duration = duration;
+        return animation;
     }
 
     private static void layout(List<DefaultScene.DefaultEntry> list, string path, Transform parent, int count, float firstX, float step, float y)

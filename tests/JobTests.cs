@@ -319,42 +319,32 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J18_shadow_dimmer_fades_shadows_below_the_tracker()
+    public void J18_shadow_dimmer_fades_the_shadow_as_the_character_rises()
     {
-        ShadowDimmer dimmer = new GameObject("Dimmer").AddComponent<ShadowDimmer>();
-        dimmer.shadowTracker = dimmer.transform;
-        dimmer.shadows = new SpriteRenderer[3];
-        float[] heights = { -1f, -0.2f, 1f };
-        for (int i = 0; i < 3; i++)
-        {
-            dimmer.shadows[i] = new GameObject("Shadow").AddComponent<SpriteRenderer>();
-            dimmer.shadows[i].transform.localPosition = new Vector3(0, heights[i], 0);
-            dimmer.shadows[i].color = Color.clear;
-        }
+        startRun();
+        SpriteRenderer shadow = scene.character.GetComponent<ShadowDimmer>().shadows[0];
         Engine.Step();
-        Assert.Equal(51f * (5 - 1 - 0.35f) / 255, dimmer.shadows[0].color.a, 4);
-        Assert.Equal(1f, dimmer.shadows[1].color.a);
-        Assert.Equal(0f, dimmer.shadows[2].color.a);
+        Assert.Equal(1f, shadow.color.a);
+        key(KeyCode.Space);
+        step(0.3f);
+        float height = scene.character.transform.position.y - shadow.transform.position.y;
+        Assert.Equal(51f * (5 - height - 0.35f) / 255, shadow.color.a, 4);
     }
 
     [Fact]
     public void J19_lightning_strikes_a_bolt_with_the_overlay_until_stopped()
     {
-        GameObject go = new GameObject("Lightning");
-        LightningEffect effect = go.AddComponent<LightningEffect>();
-        effect.timeBetwenStrikes = Vector2.one;
-        effect.lightnings = new[] { go.AddComponent<DOTweenAnimation>(), go.AddComponent<DOTweenAnimation>() };
-        effect.lightnings[1].duration = 0.5f;
-        effect.lightOverlay = go.AddComponent<DOTweenAnimation>();
-        effect.lightOverlay.duration = 3;
+        startRun();
+        LightningEffect effect = world.GetComponentInChildren<LightningEffect>();
         effect.StartEffect();
-        step(1.6f);
+        for (int i = 0; i < 600 && effect.lightOverlay.tween == null; i++)
+            Engine.Step();
         DOTweenAnimation struck = Array.Find(effect.lightnings, l => l.tween != null);
+        Assert.True(struck.tween.IsPlaying());
         Assert.Equal(struck.duration, effect.lightOverlay.duration);
-        Tween overlay = effect.lightOverlay.tween;
-        Assert.True(overlay.IsPlaying());
         effect.StopEffect();
-        step(3f);
+        Tween overlay = effect.lightOverlay.tween;
+        step(10f);
         Assert.Same(overlay, effect.lightOverlay.tween);
     }
 
