@@ -4,7 +4,6 @@
 using System.Collections.Generic;
 using DG.Tweening.Core;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace DG.Tweening.Core
 {
@@ -65,7 +64,7 @@ namespace DG.Tweening
     }
 
     // one tween of its own object, eased by easeCurve (linear 0..1 unless set):
-    // Scale to endValueV3, or Fade (its SpriteRenderer, else its Graphic) to endValueFloat
+    // Scale to endValueV3, or Fade its SpriteRenderer to endValueFloat
     public class DOTweenAnimation : ABSAnimationComponent
     {
         public enum AnimationType
@@ -90,16 +89,9 @@ namespace DG.Tweening
             else
             {
                 SpriteRenderer sr = GetComponent<SpriteRenderer>();
-                if (sr != null)
-                {
-                    Color end = sr.color;
-                    end.a = endValueFloat;
-                    t = ShortcutExtensions.toColor(sr, duration, () => sr.color, c => sr.color = c, end);
-                }
-                else
-                {
-                    t = GetComponent<Graphic>().DOFade(endValueFloat, duration);
-                }
+                Color end = sr.color;
+                end.a = endValueFloat;
+                t = ShortcutExtensions.toColor(sr, duration, () => sr.color, c => sr.color = c, end);
             }
             return t.SetEase(easeCurve);
         }

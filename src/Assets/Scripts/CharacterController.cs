@@ -274,19 +274,19 @@ public class CharacterController : MonoBehaviour
             {
                 kill((RandomEnemy)obstacle);
             }
-            else if (!clears(obstacle.type, obstacle))
+            else if (!clears(obstacle))
             {
                 hit(obstacle);
             }
         }
     }
 
-    private bool clears(Obstacle.ObstacleType type, Obstacle obstacle)
+    private bool clears(Obstacle obstacle)
     {
         bool over = bottom >= obstacle.getTopBoundPosition();
         bool under = slideLeft > 0;
 
-        switch (type)
+        switch (obstacle.type)
         {
             case Obstacle.ObstacleType.SLIDE_UNDER:
                 return under;
