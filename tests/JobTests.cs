@@ -186,6 +186,7 @@ public class JobTests : GameTest
         GameDialog result = world.resultDialog;
         int score = 10 + (int)world.TOTAL_DISTANCE + 7;
         Assert.Equal(score.ToString(), result.totalGainedVal.text);
+        Assert.Equal("7", result.goldGainedVal.text);
         Assert.Equal("Good!", result.stampText.text);
         Assert.True(result.yesButton.activeSelf);
         PlayerController.Load();

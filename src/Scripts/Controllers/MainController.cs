@@ -199,10 +199,10 @@ public class MainController : MonoBehaviour
         {
             PlayerController.Data.maxScore = i.gameWorldController.CURRENT_SCORE;
         }
-        gameWorldController.transferCoinsToPlayer();
         gameWorldController.continueDialog.HideDialog(() =>
         {
             gameWorldController.resultDialog.ShowDialog();
+            gameWorldController.transferCoinsToPlayer();
         });
     }
 
