@@ -34,12 +34,16 @@ public static class Program
         switch (words[0] + "/" + words.Length)
         {
             case "wait/2":
-                int frames = (int)Math.Round(double.Parse(words[1], CultureInfo.InvariantCulture) * 60);
+                if (!double.TryParse(words[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double seconds))
+                    return "not a number of seconds: " + words[1];
+                int frames = (int)Math.Round(seconds * 60);
                 for (int i = 0; i < frames && !quit; i++)
                     Engine.Step();
                 return "waited " + words[1] + " s";
             case "key/2":
-                Input.Press(Enum.Parse<KeyCode>(words[1], true));
+                if (!Enum.TryParse(words[1], true, out KeyCode key))
+                    return "no key " + words[1];
+                Input.Press(key);
                 Engine.Step();
                 return "pressed " + words[1];
             case "click/2":

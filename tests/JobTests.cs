@@ -27,6 +27,16 @@ public class JobTests : GameTest
     }
 
     [Fact]
+    public void J01_host_answers_a_mistyped_key_or_wait_and_goes_on()
+    {
+        StringWriter output = new StringWriter();
+        Console.SetIn(new StringReader("key Spcae\nwait abc\nscreen\nquit\n"));
+        Console.SetOut(output);
+        Program.Main(new[] { dir });
+        Assert.Contains("no key Spcae\nnot a number of seconds: abc\nscreen: menu", output.ToString().Replace("\r", ""));
+    }
+
+    [Fact]
     public void J02_sound_toggle_is_saved()
     {
         build();
@@ -109,6 +119,10 @@ public class JobTests : GameTest
         world.TOTAL_DISTANCE = 50;
         step(0.5f);
         Assert.True(world.SPEED > 9);
+        step(0.5f);
+        Assert.InRange(world.SPEED, 9.2f, 9.8f);
+        step(1.5f);
+        Assert.Equal(10f, world.SPEED, 1);
     }
 
     [Fact]
@@ -262,6 +276,11 @@ public class JobTests : GameTest
         Assert.True(PlayerController.Load());
         Assert.Equal(42, data.coins);
         Assert.Equal(2, data.achievements[4].value);
+        File.WriteAllText(dir + "/save.gd", "corrupted");
+        build();
+        step(0.5f);
+        Assert.Equal("0", scene.main.menuWorldController.totalCoins.text);
+        Assert.True(PlayerController.Load());
     }
 
     [Theory]

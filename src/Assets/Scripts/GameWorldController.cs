@@ -374,7 +374,7 @@ public class GameWorldController : MonoBehaviour
     {
         float oldSpeed = SPEED;
         float speedDiff = newSpeed - oldSpeed;
-        float deltaInc = speedDiff / FPS;
+        float deltaInc = speedDiff / FPS / timeToIncrease;
 
         while (SPEED < oldSpeed + speedDiff)
         {

@@ -116,7 +116,17 @@ public class PlayerController : MonoBehaviour
             PlayerInstance = this;
         }
 
-        if (!Load())
+        bool loaded = false;
+        try
+        {
+            loaded = Load();
+        }
+        catch (SerializationException e)
+        {
+            Debug.Log("Save Game Unreadable: " + e.Message);
+        }
+
+        if (!loaded)
         {
             Debug.Log("Save Game Missing");
             Data = new PlayerData();
@@ -248,8 +258,14 @@ public class PlayerController : MonoBehaviour
             formatter.Binder = new SaveDataBinder();
             FileStream file = File.Open(Application.persistentDataPath + "/save.gd", FileMode.Open);
 
-            Data = (PlayerData)formatter.Deserialize(file);
-            file.Close();
+            try
+            {
+                Data = (PlayerData)formatter.Deserialize(file);
+            }
+            finally
+            {
+                file.Close();
+            }
             return true;
         }
         return false;
