@@ -166,7 +166,7 @@ public class GameDialog : MonoBehaviour
         });
     }
 
-    public void HideDialog(System.Action a = null)
+    public void HideDialog(System.Action onComplete = null)
     {
         if (!dialogVisible) return;
         dialogDim.DOFade(0f, 0.1f).OnStart(() =>
@@ -206,7 +206,7 @@ public class GameDialog : MonoBehaviour
                 stamp.transform.localScale = new Vector3(1, 1, 1);
             }
             t.localPosition = hiddenPosition;
-            a?.Invoke();
+            onComplete?.Invoke();
             dialogVisible = false;
         });
     }

@@ -291,7 +291,7 @@ public class GameWorldController : MonoBehaviour
         PlayerController.Save();
     }
 
-    public void resetGameWorld(System.Action a = null)
+    public void resetGameWorld(System.Action onComplete = null)
     {
         MainController.i.ShowDimm(0.1f, () =>
         {
@@ -361,7 +361,7 @@ public class GameWorldController : MonoBehaviour
 
             StartCoroutine(startGameCountDown(false, false));
 
-            a?.Invoke();
+            onComplete?.Invoke();
         });
     }
 

@@ -145,9 +145,9 @@ public class MainController : MonoBehaviour
         }
         else if (PlayerController.Data.coins + gameWorldController.COINS_COLLECTED >= GameConfig.continuePrices[gameWorldController.continueCount])
         {
-            int c = GameConfig.continuePrices[gameWorldController.continueCount] - gameWorldController.COINS_COLLECTED;
+            int restOfPrice = GameConfig.continuePrices[gameWorldController.continueCount] - gameWorldController.COINS_COLLECTED;
             gameWorldController.reloadCoinsCollected(-gameWorldController.COINS_COLLECTED);
-            PlayerController.Data.coins -= c;
+            PlayerController.Data.coins -= restOfPrice;
         }
         else if (PlayerController.Data.coins >= GameConfig.continuePrices[gameWorldController.continueCount])
         {
