@@ -244,7 +244,7 @@ public class GameDialog : MonoBehaviour
         SoundManager.i.playUISound(SoundManager.UiSound.SCORE_HIT_4);
         yield return new WaitForSeconds(0.1f);
         int maxSteps = (int)(2.9f / Time.deltaTime);
-        float scoreDeltaInc = (float)MainController.i.gameWorldController.CURRENT_SCORE / (float)maxSteps;
+        float scoreDeltaInc = (float)MainController.i.gameWorldController.CURRENT_SCORE / maxSteps;
         float scoreVal = 0;
         if (scoreDeltaInc < 1)
         {

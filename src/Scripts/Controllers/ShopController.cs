@@ -53,7 +53,7 @@ public class ShopController : MonoBehaviour
     private void UpdateGlowStatus()
     {
 
-        if (PlayerController.Data.immortalityUpgradeLevel < 5 && GameConfig.immortalityUpgradePrices[PlayerController.Data.immortalityUpgradeLevel] <= PlayerController.Data.coins)
+        if (PlayerController.Data.immortalityUpgradeLevel < immortalitySteps && GameConfig.immortalityUpgradePrices[PlayerController.Data.immortalityUpgradeLevel] <= PlayerController.Data.coins)
         {
 
             glow[0].SetActive(true);
@@ -71,7 +71,7 @@ public class ShopController : MonoBehaviour
         {
             glow[1].SetActive(false);
         }
-        if (PlayerController.Data.doubleCoinsUpgradeLevel < 5 && GameConfig.doubleCoinsUpgradePrices[PlayerController.Data.doubleCoinsUpgradeLevel] <= PlayerController.Data.coins)
+        if (PlayerController.Data.doubleCoinsUpgradeLevel < doubleCoinsSteps && GameConfig.doubleCoinsUpgradePrices[PlayerController.Data.doubleCoinsUpgradeLevel] <= PlayerController.Data.coins)
         {
 
             glow[2].SetActive(true);
@@ -119,7 +119,7 @@ public class ShopController : MonoBehaviour
             });
         }
 
-        if (PlayerController.Data.immortalityUpgradeLevel == 5)
+        if (PlayerController.Data.immortalityUpgradeLevel == immortalitySteps)
         {
             immortalityBar.GetComponent<Image>().sprite = immortalityBarSprite;
             glow[0].SetActive(false);
@@ -175,7 +175,7 @@ public class ShopController : MonoBehaviour
             });
 
         }
-        if (PlayerController.Data.doubleCoinsUpgradeLevel == 5)
+        if (PlayerController.Data.doubleCoinsUpgradeLevel == doubleCoinsSteps)
         {
             doubleCoinsBar.GetComponent<Image>().sprite = immortalityBarSprite;
             glow[2].SetActive(false);
